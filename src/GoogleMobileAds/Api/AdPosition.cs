@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Where a banner is anchored on the screen.
+    /// </summary>
+    public enum AdPosition
+    {
+        Top,
+        Bottom
+    };
+}
