@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Soomla.Store;
 using System.Collections.Generic;
-using Soomla.Profile;
 
 /// <summary>
 /// Applies saved settings once at startup and starts the store; the intro scene is loaded either

@@ -659,7 +659,7 @@ public class TutorialGameManagerPooling : MonoBehaviour {
 		for (int i = 0; i < EnemyInitializerPooling.allEnemies.Count; i++)
 		{
 			GameObject enemy = EnemyInitializerPooling.allEnemies[i];
-			EnemyInitializerPooling.fromEnemyToScript[enemy].typeOfMovement = MovementType.NONE; //El enemigo no se mueve
+			EnemyInitializerPooling.fromEnemyToScript[enemy].typeOfMovement = ArrowMovementScript.NONE; //El enemigo no se mueve
 			// Freezes every pooled enemy while the losing animation plays.
 			enemy.GetComponent<Rigidbody2D>().angularVelocity = 0;
 			enemy.GetComponent<Rigidbody2D>().velocity = new Vector2(0,0);
