@@ -72,8 +72,9 @@ public class AnimationScript : MonoBehaviour {
 		counter = (int) Mathf.Round( elapsed * 30);
 		if (counter >= pictures.Count) 
 		{
-			// The last sprite stays on screen.
+			// The last sprite stays on screen until the main menu replaces it.
 			playAnimation = false;
+			Application.LoadLevel( "MainMenuScene" );
 			return;
 		}
 

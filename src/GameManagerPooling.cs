@@ -565,7 +565,7 @@ public class GameManagerPooling : MonoBehaviour {
 			currNumEnemies += 1 + enemyList [i].NumClones;
 			float currLevelProgress = currNumEnemies / numOfEnemies;
 			if (currLevelProgress > progress)
-				return i + 1;
+				return i;
 		}
 		return 0;
 	}

@@ -16,11 +16,19 @@ public class MiddleBoxColliderScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Every 2D trigger entering this collider is passed to the game manager as a killed enemy.
+    /// Every 2D trigger entering this collider is passed to the running game manager as a killed
+    /// enemy; inTutorial picks which one.
     /// </summary>
     void OnTriggerEnter2D(Collider2D other)
     {
-        GameManagerPooling.enemyKilled(other);
+        if (TutorialGameManagerPooling.inTutorial)
+        {
+            TutorialGameManagerPooling.enemyKilled(other);
+        }
+        else
+        {
+            GameManagerPooling.enemyKilled(other);
+        }
     }
 
 }
