@@ -249,10 +249,6 @@ public class JobTests
         Assert.Equal("MainScene", Play.scene);
         Assert.DoesNotContain("ad shown", Play.log.ToString());
 
-        Play.type("key LeftArrow 0.5", "wait 4", "click RetrySlowButton", "wait 1.1");
-        Assert.Equal("RetryAfterVideoScene", Play.scene);
-        Assert.True(PlayerPrefs.GetFloat("GameplayTime") < 0.9f);
-
         Play.loseLevel2();
         Play.type("click LevelSelectorButton", "wait 1.1");
         Assert.Equal("LevelSelector", Play.scene);
@@ -264,6 +260,7 @@ public class JobTests
         Play.loseLevel2();
         string screen = Play.type("click RetrySlowButton", "wait 1.1");
         Assert.Equal("RetryAfterVideoScene", Play.scene);
+        Assert.True(PlayerPrefs.GetFloat("GameplayTime") < 0.9f);
         Assert.Contains("text RetryAtText: Retry (50%)", screen);
         Play.type("click RetryAtButton", "wait 1.1");
         Assert.Equal("MainScene", Play.scene);
