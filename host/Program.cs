@@ -15,12 +15,19 @@ public static class Program
 {
     public const float FRAME = 1 / 60f;
 
+    /// <summary>
+    /// The saved preferences, in the working directory, kept from one run to the next.
+    /// </summary>
+    public const string PREFERENCES = "PlayerPrefs.txt";
+
     public static void Main()
     {
+        PlayerPrefs.load(PREFERENCES);
         Console.Write(start());
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             Console.Write(execute(line));
+        PlayerPrefs.save(PREFERENCES);
     }
 
     /// <summary>

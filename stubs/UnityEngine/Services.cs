@@ -2,6 +2,7 @@
 // Resources folder beside the program.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -95,7 +96,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Kept in memory for the run; a missing key, or one saved as another type, reads 0, 0f or "".
+    /// Kept in memory for the run, and between runs in a file where the program loads and saves
+    /// them; a missing key, or one saved as another type, reads 0, 0f or "".
     /// </summary>
     public static class PlayerPrefs
     {
@@ -132,6 +134,37 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             values[key] = value;
+        }
+
+        /// <summary>
+        /// Reads what save wrote, if the file is there: a preference a line, its type, key and
+        /// value split by tabs.
+        /// </summary>
+        public static void load(string file)
+        {
+            if (!File.Exists(file))
+                return;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] parts = line.Split('\t', 3);
+                if (parts[0] == "int")
+                    values[parts[1]] = int.Parse(parts[2], CultureInfo.InvariantCulture);
+                else if (parts[0] == "float")
+                    values[parts[1]] = float.Parse(parts[2], CultureInfo.InvariantCulture);
+                else
+                    values[parts[1]] = parts[2];
+            }
+        }
+
+        public static void save(string file)
+        {
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, object> pair in values)
+            {
+                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
+                lines.Add(type + "\t" + pair.Key + "\t" + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
+            }
+            File.WriteAllLines(file, lines);
         }
     }
 
