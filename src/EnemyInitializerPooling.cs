@@ -308,8 +308,8 @@ public class EnemyInitializerPooling : MonoBehaviour {
             GameObject instance2 = getInstanceFromPool();
 
             // update the params
-            float x1 = r0 * Mathf.Cos(a0);
-            float y1 = r0 * Mathf.Sin(a0);
+            float x1 = enemy.XTargetLocation + r0 * Mathf.Cos(a0);
+            float y1 = enemy.YTargetLocation + r0 * Mathf.Sin(a0);
             // Each clone gets its own aim point, target minus its own position, and that sets the
             // heading the clone moves along.
             float newYTarget = enemy.YTargetLocation - y1;

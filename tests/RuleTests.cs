@@ -117,6 +117,9 @@ public class RuleTests
             Assert.Equal(Mathf.PI + 0.3f * k, Mathf.Atan2(position.y, position.x) + 2 * Mathf.PI, 3);
             Assert.Equal(-position.x / position.magnitude * 4, velocity.x, 3);
         }
+        // A target off the centre: the clones wind about the target.
+        Vector2 clone = spawn("SpiralArrow", 1, 0.3f, 1, 0, 2, ("SpiralDirection", 1))[1].GetComponent<Rigidbody2D>().position;
+        Assert.Equal(12.3f, new Vector2(clone.x - 2, clone.y).magnitude, 3);
     }
 
     [Fact]
