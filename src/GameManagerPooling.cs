@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using UnityEngine.UI;
 
 using System;
@@ -141,7 +142,7 @@ public class GameManagerPooling : MonoBehaviour {
 			fallPlayer.SetActive (true);
 		}
 
-		float startingSeconds = System.Convert.ToSingle(PlayerPrefs.GetString ("LevelAudioStartSec"));
+		float startingSeconds = System.Convert.ToSingle(PlayerPrefs.GetString ("LevelAudioStartSec"), CultureInfo.InvariantCulture);
 
 		//retry variables		
 		currIndexSpawn = PlayerPrefs.GetInt ("StartEnemyIndex");
@@ -461,18 +462,18 @@ public class GameManagerPooling : MonoBehaviour {
 				String enemyId = enemyNode.Attributes["id"].Value;
 				String enemyName = enemyNode.Attributes["name"].Value;
 
-				float enemyVelocity = System.Convert.ToSingle(enemyNode["velocity"].InnerText);
+				float enemyVelocity = System.Convert.ToSingle(enemyNode["velocity"].InnerText, CultureInfo.InvariantCulture);
 
-				float xDirection = System.Convert.ToSingle(enemyNode["xDirection"].InnerText);
-				float yDirection = System.Convert.ToSingle(enemyNode["yDirection"].InnerText);
-				float xTargetLocation = System.Convert.ToSingle(enemyNode["xTargetLocation"].InnerText);
-				float yTargetLocation = System.Convert.ToSingle(enemyNode["yTargetLocation"].InnerText);
-				float xScale = System.Convert.ToSingle(enemyNode["xScale"].InnerText);
-				float yScale = System.Convert.ToSingle(enemyNode["yScale"].InnerText);
-				float angularVelocity = System.Convert.ToSingle(enemyNode["angularVelocity"].InnerText);
-				float numClones = System.Convert.ToSingle(enemyNode["numClones"].InnerText);
-				float timeTargetIsReached = System.Convert.ToSingle(enemyNode["timeTargetIsReached"].InnerText);
-				float cloneSeparation = System.Convert.ToSingle(enemyNode["cloneSeparation"].InnerText);
+				float xDirection = System.Convert.ToSingle(enemyNode["xDirection"].InnerText, CultureInfo.InvariantCulture);
+				float yDirection = System.Convert.ToSingle(enemyNode["yDirection"].InnerText, CultureInfo.InvariantCulture);
+				float xTargetLocation = System.Convert.ToSingle(enemyNode["xTargetLocation"].InnerText, CultureInfo.InvariantCulture);
+				float yTargetLocation = System.Convert.ToSingle(enemyNode["yTargetLocation"].InnerText, CultureInfo.InvariantCulture);
+				float xScale = System.Convert.ToSingle(enemyNode["xScale"].InnerText, CultureInfo.InvariantCulture);
+				float yScale = System.Convert.ToSingle(enemyNode["yScale"].InnerText, CultureInfo.InvariantCulture);
+				float angularVelocity = System.Convert.ToSingle(enemyNode["angularVelocity"].InnerText, CultureInfo.InvariantCulture);
+				float numClones = System.Convert.ToSingle(enemyNode["numClones"].InnerText, CultureInfo.InvariantCulture);
+				float timeTargetIsReached = System.Convert.ToSingle(enemyNode["timeTargetIsReached"].InnerText, CultureInfo.InvariantCulture);
+				float cloneSeparation = System.Convert.ToSingle(enemyNode["cloneSeparation"].InnerText, CultureInfo.InvariantCulture);
 								
 				Dictionary<string, float> tweakParams = new Dictionary<string, float>();
 			
@@ -480,7 +481,7 @@ public class GameManagerPooling : MonoBehaviour {
 				for (int j = 0; j < tweakNodeList.Count; j ++) {
 					
 					string attribute = tweakNodeList.Item(j).Attributes["name"].Value;
-					float attributeValue = System.Convert.ToSingle(tweakNodeList.Item(j).InnerText);
+					float attributeValue = System.Convert.ToSingle(tweakNodeList.Item(j).InnerText, CultureInfo.InvariantCulture);
 					
 					tweakParams.Add (attribute, attributeValue);
 				}		

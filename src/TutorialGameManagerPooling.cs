@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using UnityEngine.UI;
 using GoogleMobileAds.Api;
 
@@ -618,17 +619,17 @@ public class TutorialGameManagerPooling : MonoBehaviour {
 				
 				string _id                   = levelNode.Attributes ["id"].Value;
 				string _name                 = levelNode.Attributes ["name"].Value;
-				float _velocity              = Convert.ToSingle(levelNode ["velocity"].InnerText);
-				float _xDirection            = Convert.ToSingle(levelNode ["xDirection"].InnerText);
-				float _yDirection            = Convert.ToSingle(levelNode ["yDirection"].InnerText);
-				float _xTargetLocation       = Convert.ToSingle(levelNode ["xTargetLocation"].InnerText);
-				float _yTargetLocation       = Convert.ToSingle(levelNode ["yTargetLocation"].InnerText);
-				float _xScale                = Convert.ToSingle(levelNode ["xScale"].InnerText);
-				float _yScale                = Convert.ToSingle(levelNode ["yScale"].InnerText);
-				float _angularVelocity       = Convert.ToSingle(levelNode ["angularVelocity"].InnerText);
-				float _numClones             = Convert.ToSingle(levelNode ["numClones"].InnerText);
-				float _timeTargetIsReached   = Convert.ToSingle(levelNode ["timeTargetIsReached"].InnerText);
-				float _cloneSeparation	     = Convert.ToSingle(levelNode ["cloneSeparation"].InnerText);
+				float _velocity              = Convert.ToSingle(levelNode ["velocity"].InnerText, CultureInfo.InvariantCulture);
+				float _xDirection            = Convert.ToSingle(levelNode ["xDirection"].InnerText, CultureInfo.InvariantCulture);
+				float _yDirection            = Convert.ToSingle(levelNode ["yDirection"].InnerText, CultureInfo.InvariantCulture);
+				float _xTargetLocation       = Convert.ToSingle(levelNode ["xTargetLocation"].InnerText, CultureInfo.InvariantCulture);
+				float _yTargetLocation       = Convert.ToSingle(levelNode ["yTargetLocation"].InnerText, CultureInfo.InvariantCulture);
+				float _xScale                = Convert.ToSingle(levelNode ["xScale"].InnerText, CultureInfo.InvariantCulture);
+				float _yScale                = Convert.ToSingle(levelNode ["yScale"].InnerText, CultureInfo.InvariantCulture);
+				float _angularVelocity       = Convert.ToSingle(levelNode ["angularVelocity"].InnerText, CultureInfo.InvariantCulture);
+				float _numClones             = Convert.ToSingle(levelNode ["numClones"].InnerText, CultureInfo.InvariantCulture);
+				float _timeTargetIsReached   = Convert.ToSingle(levelNode ["timeTargetIsReached"].InnerText, CultureInfo.InvariantCulture);
+				float _cloneSeparation	     = Convert.ToSingle(levelNode ["cloneSeparation"].InnerText, CultureInfo.InvariantCulture);
 				
 				Dictionary<string, float> _tweakParams =  new Dictionary<string, float>();
 				
@@ -636,7 +637,7 @@ public class TutorialGameManagerPooling : MonoBehaviour {
 				for (int j = 0; j < tweakParamsNodes.Count; j++)
 				{
 					string tweakName = tweakParamsNodes.Item(j).Attributes["name"].Value;
-					float tweakValue = Convert.ToSingle(tweakParamsNodes.Item(j).InnerText);
+					float tweakValue = Convert.ToSingle(tweakParamsNodes.Item(j).InnerText, CultureInfo.InvariantCulture);
 					_tweakParams.Add(tweakName, tweakValue);
 				}
 				

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -126,6 +127,9 @@ public class RuleTests
     public void aLevelLoadsItsEnemiesWithCumulativeTimesAndCountsItsClones()
     {
         Engine.reset();
+        // On a device whose numbers take a decimal comma, the files' decimal points still read.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         List<Enemy> enemies = GameManagerPooling.loadLevel("Level3");
         Assert.Equal(new[] { "TheMagicArrow", "SpiralArrow", "FallArrow" }, enemies.Select(e => e.Name));
         Assert.Equal(new[] { 2f, 4.5f, 6.5f }, enemies.Select(e => e.TimeTargetIsReached));
@@ -133,6 +137,7 @@ public class RuleTests
         Assert.Equal(1.5f, enemies[2].TweakParameters["TimeCenter"]);
         Assert.Equal(8f, typeof(GameManagerPooling).GetField("numOfEnemies", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
         Assert.Equal(new[] { 4f, 28f, 30f, 32.5f, 37f }, TutorialGameManagerPooling.loadLevel("TutorialLevel").Select(e => e.TimeTargetIsReached));
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]
