@@ -93,6 +93,8 @@ public class UIManagerScript : MonoBehaviour {
 
 	public void RetryAtButtonPressed ()
 	{
+		if (buttonPressed)
+			return;
 		MainGameAudioManager.playSmallButtonSound();
 		
 		retryAtText.GetComponent<Text>().text = "Please wait";
@@ -116,6 +118,8 @@ public class UIManagerScript : MonoBehaviour {
 
 	public void RetrySlowButtonPressed ()
 	{
+		if (buttonPressed)
+			return;
 		MainGameAudioManager.playSmallButtonSound();
 		
 		retrySlowText.GetComponent<Text>().text = "Please wait";
