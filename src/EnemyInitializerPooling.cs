@@ -199,7 +199,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
         // pass in the things that are different        
         fromEnemyToScript[instance].directionAngle = enemy.TweakParameters["DirectionWormHead"];
         fromEnemyToScript[instance].length = enemy.TweakParameters["SineLength"];
-        fromEnemyToScript[instance].typeOfMovement = 1;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.SINE;
 
         // initalize the physics
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -222,7 +222,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
             // pass in the things that are different        
             fromEnemyToScript[instance2].directionAngle = direction;
             fromEnemyToScript[instance2].length = enemy.TweakParameters["SineLength"];
-            fromEnemyToScript[instance2].typeOfMovement = 1;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.SINE;
         }
     }
 
@@ -231,7 +231,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
         fromEnemyToScript[instance].resetProperties();
 
-        fromEnemyToScript[instance].typeOfMovement = 0;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.NONE;
 
         // set up the main prefab.
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -247,7 +247,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
             fromEnemyToScript[instance2].resetProperties();
 
-            fromEnemyToScript[instance2].typeOfMovement = 0;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.NONE;
         }
     }
 
@@ -256,7 +256,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
         fromEnemyToScript[instance].resetProperties();
 
-        fromEnemyToScript[instance].typeOfMovement = 5;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.FALL;
 
         // set up the main arrow.
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -272,7 +272,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
             fromEnemyToScript[instance2].resetProperties();
 
-            fromEnemyToScript[instance2].typeOfMovement = 5;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.FALL;
         }
     }
 
@@ -281,7 +281,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
         fromEnemyToScript[instance].resetProperties();
 
-        fromEnemyToScript[instance].typeOfMovement = 0;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.NONE;
 
         // set up the main arrow.
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -331,7 +331,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
             // position or velocity.
             fromEnemyToScript[instance2].resetProperties();
         
-            fromEnemyToScript[instance2].typeOfMovement = 0;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.NONE;
         }     
     }
 
@@ -346,7 +346,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
         fromEnemyToScript[instance].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
 
-        fromEnemyToScript[instance].typeOfMovement = 2;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.CIRCLE;
 
         // set up the main arrow.
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -369,7 +369,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
             fromEnemyToScript[instance2].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
 
-            fromEnemyToScript[instance2].typeOfMovement = 2;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.CIRCLE;
 
             // initalize the physics of the clones physisc
             initializePhysicsGameObjectFromEnemy(instance2, enemy, 0);
@@ -390,7 +390,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
         fromEnemyToScript[instance].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
 
-        fromEnemyToScript[instance].typeOfMovement = 3;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.LINE;
 
         // set up the main arrow.
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -411,7 +411,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
             fromEnemyToScript[instance2].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
 
-            fromEnemyToScript[instance2].typeOfMovement = 3;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.LINE;
 
             // initalize the physics of the clones physisc
             initializePhysicsGameObjectFromEnemy(instance2, enemy, 0);
@@ -432,7 +432,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
         fromEnemyToScript[instance].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
 
-        fromEnemyToScript[instance].typeOfMovement = 4;
+        fromEnemyToScript[instance].typeOfMovement = ArrowMovementScript.CROSS;
 
         // set up the main arrow.
         initializePhysicsGameObjectFromEnemy(instance, enemy, 0);
@@ -443,7 +443,7 @@ public class EnemyInitializerPooling : MonoBehaviour {
 
 
         // The loop runs while i is below half of NumClones and makes two quads each pass,
-        // crossDirection 1 and 3, so an odd NumClones rounds up. For example 3 clones gives two
+        // crossDirection LEFT and RIGHT, so an odd NumClones rounds up. For example 3 clones gives two
         // passes and four quads.
         for (int i = 0; i < enemy.NumClones / 2.0f; i++) {
 
@@ -454,8 +454,8 @@ public class EnemyInitializerPooling : MonoBehaviour {
             fromEnemyToScript[instance2].resetProperties();
             fromEnemyToScript[instance2].length = length;
             fromEnemyToScript[instance2].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
-            fromEnemyToScript[instance2].typeOfMovement = 4;
-            fromEnemyToScript[instance2].crossDirection = 1;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.CROSS;
+            fromEnemyToScript[instance2].crossDirection = ArrowMovementScript.LEFT;
 
             // initalize the physics of the clones physisc
             initializePhysicsGameObjectFromEnemy(instance2, enemy, 0);
@@ -468,8 +468,8 @@ public class EnemyInitializerPooling : MonoBehaviour {
             fromEnemyToScript[instance2].resetProperties();
             fromEnemyToScript[instance2].length = length;
             fromEnemyToScript[instance2].expansionTime = enemy.TweakParameters["TimeToCompleteExpansion"];
-            fromEnemyToScript[instance2].typeOfMovement = 4;
-            fromEnemyToScript[instance2].crossDirection = 3;
+            fromEnemyToScript[instance2].typeOfMovement = ArrowMovementScript.CROSS;
+            fromEnemyToScript[instance2].crossDirection = ArrowMovementScript.RIGHT;
 
             // initalize the physics of the clones physisc
             initializePhysicsGameObjectFromEnemy(instance2, enemy, 0);

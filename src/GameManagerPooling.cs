@@ -513,7 +513,7 @@ public class GameManagerPooling : MonoBehaviour {
 
 			// Freezes every pooled enemy, active or not, so nothing moves during the losing
 			// animation.
-			EnemyInitializerPooling.fromEnemyToScript[enemy].typeOfMovement = 0;
+			EnemyInitializerPooling.fromEnemyToScript[enemy].typeOfMovement = ArrowMovementScript.NONE;
 			
 			enemy.GetComponent<Rigidbody2D> ().angularVelocity = 0;
 			enemy.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
