@@ -10,7 +10,7 @@ using System;
 public class GameManagerPooling : MonoBehaviour {
 
 	static int maxNumDifEnemies = 40;
-	static int numFramesToCheckForSpawinig = 1;
+	static int numFramesToCheckForSpawning = 1;
 
 	//keeps track of enemies spawn.
 	static float numOfEnemies;
@@ -233,8 +233,8 @@ public class GameManagerPooling : MonoBehaviour {
 
 		updateChangingBackground ();
 
-		// With numFramesToCheckForSpawinig at 1, this runs every frame.
-		if (Time.frameCount % numFramesToCheckForSpawinig == 0)
+		// With numFramesToCheckForSpawning at 1, this runs every frame.
+		if (Time.frameCount % numFramesToCheckForSpawning == 0)
 			spawnEnemies();
 
 		if (Time.frameCount % 30 == 0)
@@ -443,7 +443,7 @@ public class GameManagerPooling : MonoBehaviour {
 		// Load the level text asset from Resources
 		TextAsset textAsset = (TextAsset)Resources.Load (levelName);
 
-		float minDiffTimeBetweenEnemies = 0f;
+		float absoluteTimeTargetIsReached = 0f;
 		if (textAsset != null)
 		{
 			XmlDocument xmlDoc = new XmlDocument ();
@@ -489,8 +489,8 @@ public class GameManagerPooling : MonoBehaviour {
 				numOfEnemies += numClones;
 				// The XML times are gaps from the previous enemy. A running sum makes them
 				// absolute, e.g. gaps 2, 1.5, 3 give 2, 3.5, 6.5.
-				minDiffTimeBetweenEnemies += timeTargetIsReached;
-				Enemy newEnemy = new Enemy(enemyId, enemyName, enemyVelocity, xDirection, yDirection, xTargetLocation, yTargetLocation, xScale, yScale, numClones, minDiffTimeBetweenEnemies, cloneSeparation, angularVelocity, tweakParams);
+				absoluteTimeTargetIsReached += timeTargetIsReached;
+				Enemy newEnemy = new Enemy(enemyId, enemyName, enemyVelocity, xDirection, yDirection, xTargetLocation, yTargetLocation, xScale, yScale, numClones, absoluteTimeTargetIsReached, cloneSeparation, angularVelocity, tweakParams);
 				enemyList.Add (newEnemy);				
 			}
 		}
@@ -542,11 +542,11 @@ public class GameManagerPooling : MonoBehaviour {
 			normalizedProgress = 0.75f;
 
 		int levelSpecificIndex = getEnemyIndexClosestToProgress (normalizedProgress);
-		float currLevelrogress = getProgressUpToIndex(levelSpecificIndex);
+		float currLevelProgress = getProgressUpToIndex(levelSpecificIndex);
 		
 		// The next scene reads these keys; GameplayTime 1.0 gives a retry normal speed.
 		PlayerPrefs.SetInt ("StartEnemyIndex", levelSpecificIndex);
-		PlayerPrefs.SetFloat ("LevelProgress", currLevelrogress);
+		PlayerPrefs.SetFloat ("LevelProgress", currLevelProgress);
 		PlayerPrefs.SetFloat ("GameplayTime", 1.0f);
 		
 		GameObject screenFadder = GameObject.Find ("ScreenFadder");

@@ -69,14 +69,13 @@ public class SettingsManager : MonoBehaviour {
     {
 
         MainGameAudioManager.playSmallButtonSound();
-        // The name soundVal is reused here, but it holds the frame-rate setting.
-        int soundVal = PlayerPrefs.GetInt(frameratePref);
-        if (soundVal == 0)
+        int framerateVal = PlayerPrefs.GetInt(frameratePref);
+        if (framerateVal == 0)
         {
             PlayerPrefs.SetInt(frameratePref, 1);
             Application.targetFrameRate = 45;
         }
-        else if(soundVal == 1)
+        else if(framerateVal == 1)
         {
             PlayerPrefs.SetInt(frameratePref, 2);
             Application.targetFrameRate = 30;
@@ -93,15 +92,15 @@ public class SettingsManager : MonoBehaviour {
     public void pcButtonPressed()
     {
         MainGameAudioManager.playSmallButtonSound();
-        int soundVal = PlayerPrefs.GetInt(physicsCalcsPref);
-        if (soundVal == 0)
+        int physicsVal = PlayerPrefs.GetInt(physicsCalcsPref);
+        if (physicsVal == 0)
         {
             PlayerPrefs.SetInt(physicsCalcsPref, 1);
             // Physics step cycles 60 → 45 → 30 → 60 steps per second; the values match those in
             // the loading scene.
             Time.fixedDeltaTime = 0.02222f;
         }
-        else if (soundVal == 1)
+        else if (physicsVal == 1)
         {
             PlayerPrefs.SetInt(physicsCalcsPref, 2);
             Time.fixedDeltaTime = 0.033333f;

@@ -26,7 +26,7 @@ public class TutorialGameManagerPooling : MonoBehaviour {
 	/// not check it.
 	/// </summary>
 	private static int maxNumDifEnemies = 40;
-	private static int numFramesToCheckForSpawinig = 1;
+	private static int numFramesToCheckForSpawning = 1;
 	
 	
 	private static float currNumEnemiesOnScreen = 0;
