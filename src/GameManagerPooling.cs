@@ -533,7 +533,7 @@ public class GameManagerPooling : MonoBehaviour {
 		float normalizedProgress = 0.0f;
 
 		if (progressSpecificLevel < 0.25f)
-			normalizedProgress = 00f;
+			normalizedProgress = 0f;
 		else if (progressSpecificLevel < 0.5f)
 			normalizedProgress = 0.25f;
 		else if (progressSpecificLevel < 0.75f)
@@ -597,7 +597,7 @@ public class GameManagerPooling : MonoBehaviour {
 		int progress = Mathf.RoundToInt ((numOfKilledEnemies / numOfEnemies) * 100);
 		
 		//for avoiding ugly 100
-		if (progress == ((float)100))
+		if (progress == 100)
 			progress = Mathf.FloorToInt ((numOfKilledEnemies / numOfEnemies) * 100);
 		
 		GUI.skin = guiSkin;

@@ -230,7 +230,7 @@ public class LevelSelectorScript : MonoBehaviour {
  
         for(int i=0; i<4; i++)
         {
-            Vector3 screenCoord = (Vector3)RectTransformUtility.WorldToScreenPoint(null, corners[i]);
+            Vector3 screenCoord = RectTransformUtility.WorldToScreenPoint(null, corners[i]);
  
             minX = screenCoord.x < minX ? screenCoord.x : minX;
             maxX = screenCoord.x > maxX ? screenCoord.x : maxX;

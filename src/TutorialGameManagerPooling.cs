@@ -571,7 +571,7 @@ public class TutorialGameManagerPooling : MonoBehaviour {
 		endingVolume = endVolume;
 		fadingMusicTime = fadeTime;
 		fadingMusic = true;
-		fadingInMusic = (endVolume>startVolume)?true:false;
+		fadingInMusic = endVolume>startVolume;
 		audioSource.volume = startVolume;
 	}
 	
@@ -713,7 +713,7 @@ public class TutorialGameManagerPooling : MonoBehaviour {
 			numOfEnemiesAtIndex += 1 + enemyList[i].NumClones;
 			// Returns the first enemy whose cumulative count passes the given fraction. If none
 			// does, it returns 0.
-			float thisEnemyProgress = ((float)(numOfEnemiesAtIndex))/((float)numOfEnemies);
+			float thisEnemyProgress = numOfEnemiesAtIndex/numOfEnemies;
 			if (thisEnemyProgress > progress)
 			{
 				return i;
